@@ -1,0 +1,70 @@
+using CyneRex.OpenMetrics.Amplitude;
+using Microsoft.Extensions.Options;
+using System.Collections.Generic;
+
+internal sealed class AmplitudeBatchBuilder
+{
+    private readonly IAmplitudeStaticInfo staticInfo;
+    private readonly string apiKey;
+    private readonly long sessionId;
+
+    public AmplitudeBatchBuilder(IAmplitudeStaticInfo amplitudeInfo, IOptions<StringBox> sdkOptions)
+    {
+        staticInfo = amplitudeInfo;
+        apiKey = sdkOptions.Value.GetValue();
+        sessionId = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+    }
+
+    public EventBatch BuildBatch(IEnumerable<IMetricsContext> agregatedEvents)
+    {
+        var events = new List<AmplitudeEvent>();
+        foreach (var agregatedEvent in agregatedEvents)
+        {
+            events.Add(
+                CreateEvent(agregatedEvent)
+            );
+        }
+
+        return new EventBatch
+        {
+            ApiKey = apiKey,
+            Events = events
+        };
+    }
+
+    private AmplitudeEvent CreateEvent(IMetricsContext telemetryEvent)
+    {
+        var @event = new AmplitudeEvent
+        {
+            EventType = telemetryEvent.GetName(),
+            Time = telemetryEvent.GetTimestamp(),
+            EventProperties = telemetryEvent.__n4d3812487deed69b990eed3d(),
+            UserProperties = new Dictionary<string, object>()
+            {
+                {
+                    StringTable.hm(489549610),
+                    staticInfo.ProductId
+                },
+                {
+                    StringTable.hm(489549784),
+                    staticInfo.ProductName
+                },
+                {
+                    StringTable.hm(489549773),
+                    staticInfo.ProductLocale
+                },
+            },
+            Platform = staticInfo.Platform,
+            OsName = staticInfo.OsName,
+            OsVersion = staticInfo.OsVersion,
+            Language = staticInfo.Language,
+            UserId = staticInfo.UserId,
+            AppVersion = staticInfo.AppVersion,
+            IpAddress = StringTable.hm(489549808),
+            SessionId = sessionId,
+            InsertId = System.Guid.NewGuid().ToString(),
+        };
+
+        return @event;
+    }
+}

@@ -1,0 +1,16 @@
+internal sealed partial class NullableFlag
+{
+    private readonly bool? _flag;
+
+    public static NullableFlag Default = new NullableFlag();
+
+    public NullableFlag(bool useNotMaster)
+    {
+        _flag = useNotMaster;
+    }
+
+    public bool? Flag
+    {
+        get { return _flag; }
+    }
+}

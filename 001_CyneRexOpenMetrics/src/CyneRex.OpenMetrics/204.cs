@@ -1,0 +1,9 @@
+using System;
+
+internal sealed class RelativeUriBuilder : IEndpointResolver
+{
+    public Uri Resolve(EndpointRequest request)
+    {
+        return new Uri("api/metrics/" + request.ua() + "/data", UriKind.Relative);
+    }
+}

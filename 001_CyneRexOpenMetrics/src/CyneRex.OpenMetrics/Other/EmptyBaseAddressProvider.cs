@@ -1,0 +1,9 @@
+using System;
+
+internal sealed class EmptyBaseAddressProvider : IEndpointResolver
+{
+    public Uri Resolve(EndpointRequest request)
+    {
+        return new Uri(string.Empty, UriKind.Relative);
+    }
+}

@@ -1,0 +1,22 @@
+using System.Net;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+
+internal sealed class ServerErrorHandler : DelegatingHandler
+{
+    protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+    {
+        var response = await base.SendAsync(request, cancellationToken);
+        EnsureNoServerError(response.StatusCode);
+        return response;
+    }
+
+    private static void EnsureNoServerError(HttpStatusCode statusCode)
+    {
+        if ((int)statusCode < 500)
+            return;
+
+        throw new HttpRequestException(string.Format(StringTable.hm(489549132), statusCode), null);
+    }
+}

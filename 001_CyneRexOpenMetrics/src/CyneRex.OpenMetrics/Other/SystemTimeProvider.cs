@@ -1,0 +1,9 @@
+using System;
+
+internal sealed class SystemTimeProvider : IExpiryProvider
+{
+    public DateTimeOffset GetExpiry()
+    {
+        return DateTimeOffset.UtcNow;
+    }
+}

@@ -1,0 +1,11 @@
+namespace CyneRex.TaskCore.Common.Enums
+{
+    public enum EventType
+    {
+        GetTask,
+        ReleaseTask,
+        ErrorTask,
+        FinishTask,
+        WaitProxy
+    }
+}

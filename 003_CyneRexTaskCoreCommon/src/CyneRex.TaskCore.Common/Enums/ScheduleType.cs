@@ -1,0 +1,9 @@
+namespace CyneRex.TaskCore.Common.Enums
+{
+    public enum ScheduleType
+    {
+        EveryMinutes,
+        EveryDays,
+        EveryWorkDays
+    }
+}
