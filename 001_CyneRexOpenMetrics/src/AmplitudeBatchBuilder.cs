@@ -38,7 +38,7 @@ internal sealed class AmplitudeBatchBuilder
         {
             EventType = telemetryEvent.GetName(),
             Time = telemetryEvent.GetTimestamp(),
-            EventProperties = telemetryEvent.__n4d3812487deed69b990eed3d(),
+            EventProperties = telemetryEvent.GetProperties(),
             UserProperties = new Dictionary<string, object>()
             {
                 {

@@ -4,6 +4,10 @@ internal sealed partial class NullableFlag
 
     public static NullableFlag Default = new NullableFlag();
 
+    private NullableFlag()
+    {
+    }
+
     public NullableFlag(bool useNotMaster)
     {
         _flag = useNotMaster;

@@ -5,6 +5,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
+using Diagnostic.DataCollectors;
 
 internal sealed class PeriodicWorkerService : IHostedService, IDisposable
 {
@@ -37,6 +39,21 @@ internal sealed class PeriodicWorkerService : IHostedService, IDisposable
     private int _isRunning;
 
     private List<string> _exemptEvents;
+
+    public PeriodicWorkerService(EventStore store, EventUploader uploader, AmplitudeBatchBuilder batchBuilder, ILogger<PeriodicWorkerService> logger, IOptions<BackoffSettings> backoffOptions)
+    {
+        _store = store;
+        _uploader = uploader;
+        _batchBuilder = batchBuilder;
+        _logger = logger;
+        BackoffSettings backoff = backoffOptions.Value;
+        _interval = TimeSpan.FromSeconds(backoff.InitialDelay);
+        _retryInterval = TimeSpan.FromSeconds(backoff.MaxDelay);
+        _maxFailures = backoff.IdleTimeout;
+        _dailyLimit = 1000;
+        _counterStore = new DailyCounterStore(logger);
+        _exemptEvents = new List<string> { nameof(MetricEvent.KeepAlive), nameof(MetricEvent.HealthCheck) };
+    }
 
     private void OnTimer(object state)
     {

@@ -1,0 +1,10 @@
+using System.Globalization;
+
+// Строки библиотеки по их номеру; сами строки лежат в ресурсе Resources/Constructors.resx
+internal static class StringTable
+{
+    public static string hm(int id)
+    {
+        return ResourceStrings.GetResourceManager().GetString(id.ToString(CultureInfo.InvariantCulture), ResourceStrings.GetCulture());
+    }
+}

@@ -1,0 +1,7 @@
+namespace CyneRex.InterfacesLibrary
+{
+    // Отметка сервисов, которые публикуются через WCF
+    public interface IWcfService
+    {
+    }
+}
