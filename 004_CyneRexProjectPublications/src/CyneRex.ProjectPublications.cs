@@ -147,7 +147,7 @@ namespace Licensing
     }
 
     [DefaultMember("Item")]
-    internal class ConfigSection2 : ICollection, IEnumerable
+    internal partial class ConfigSection2 : ICollection, IEnumerable
     {
       private CollectionTypes.OrderedDictionary table;
 

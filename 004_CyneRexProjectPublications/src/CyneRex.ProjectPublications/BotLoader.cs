@@ -18,6 +18,17 @@ namespace CyneRex.ProjectPublications
         public static BotLoader Instance => _instance.Value;
 
         /// <summary>
+        /// Адрес службы магазина ботов, хост и токен берутся из переменных окружения
+        /// BOTSTORE_URL, BOTSTORE_HOST и BOTSTORE_TOKEN
+        /// </summary>
+        private BotLoader()
+        {
+            _host = Environment.GetEnvironmentVariable("BOTSTORE_HOST");
+            _token = Environment.GetEnvironmentVariable("BOTSTORE_TOKEN");
+            _client = new SmartBotStoreSoapClient(Environment.GetEnvironmentVariable("BOTSTORE_URL"));
+        }
+
+        /// <summary>
         /// Асинхронно получает список ботов
         /// </summary>
         public async Task<BotInfo[]> GetBotsAsync()

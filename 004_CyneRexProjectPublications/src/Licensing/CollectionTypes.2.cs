@@ -322,7 +322,7 @@ namespace Licensing
                 target.Position = 0L;
                 ReportDocument document = new ReportDocument(target);
                 CloseStream(target);
-                ReadSettings(document);
+                ReadLicense(document);
             }
         }
     }

@@ -101,7 +101,7 @@ namespace Licensing
 			}
 		}
 		[Serializable]
-		internal sealed class IniParseException : SystemException
+		internal sealed partial class IniParseException : SystemException
 		{
 			public int LineNumber()
 			{

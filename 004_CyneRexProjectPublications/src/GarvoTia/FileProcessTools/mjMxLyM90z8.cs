@@ -219,7 +219,7 @@ namespace Licensing
 			{
 				if (e.Length < 1)
 				{
-					throw new ArgumentException(GetMessage(2900));
+					throw new ArgumentException((string)GetMessage(2900));
 				}
 				this.pairSeparators = e;
 			}

@@ -11,7 +11,7 @@ namespace Licensing
             [MethodImpl(MethodImplOptions.NoInlining)]
             private void ParseFields()
             {
-                this.tTZSPteaCS = CollectionTypes.EntryKind.Property;
+                this.state = CollectionTypes.EntryKind.Property;
                 int next = this.PeekChar();
                 while (!this.IsQuote(next))
                 {
@@ -85,7 +85,7 @@ namespace Licensing
             [MethodImpl(MethodImplOptions.NoInlining)]
             private void ParseBracketedField()
             {
-                this.tTZSPteaCS = CollectionTypes.EntryKind.Array;
+                this.state = CollectionTypes.EntryKind.Array;
                 this.ReadChar();
                 int next = this.PeekChar();
                 while (next != 93)

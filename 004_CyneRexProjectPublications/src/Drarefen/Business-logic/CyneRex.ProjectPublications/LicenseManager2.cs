@@ -39,7 +39,7 @@ namespace Licensing2
 			LicenseManager2.licenseMode = 1;
 			LicenseManager2.graceLevel = 0;
 			LicenseManager2.statusCode = 1;
-			LicenseManager2.licenseKind = LicenseDefinitions.LicenseKind.Trial_Days;
+			LicenseManager2.licenseKind = Licensing.LicenseType.LicenseMode.Trial_Days;
 			LicenseManager2.lastCheck = LicenseManager2.GetCurrentTime();
 			LicenseManager2.settingsTable = new SortedList();
 			LicenseManager2.licenseData = new byte[0];
@@ -300,13 +300,13 @@ namespace Licensing2
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static LicenseDefinitions.LicenseKind GetLicenseKind()
+		public static Licensing.LicenseType.LicenseMode GetLicenseKind()
 		{
 			return LicenseManager2.licenseKind;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static void SetLicenseKind(LicenseDefinitions.LicenseKind value)
+		public static void SetLicenseKind(Licensing.LicenseType.LicenseMode value)
 		{
 			LicenseManager2.licenseKind = value;
 		}
@@ -499,7 +499,7 @@ namespace Licensing2
 
 		private static int statusCode;
 
-		private static LicenseDefinitions.LicenseKind licenseKind;
+		private static Licensing.LicenseType.LicenseMode licenseKind;
 
 		private static DateTime lastCheck;
 
