@@ -86,13 +86,15 @@ internal static class AppBootstrap
     }
 }
 
-// Типы по их токенам метаданных, как их записал обфускатор
+// Типы по их токенам метаданных, как их записал обфускатор; код спрашивает только AdapterInfo
 internal static class MetadataHandles
 {
     internal static class MetadataResolver
     {
         public static System.RuntimeTypeHandle GetTypeHandle(int token)
         {
+            if (token != 33554499)
+                throw new System.ArgumentOutOfRangeException(nameof(token));
             return typeof(Licensing.CollectionTypes.AdapterInfo).TypeHandle;
         }
     }
