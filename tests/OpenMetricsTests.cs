@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Security.Claims;
 using System.Threading;
+using System.Threading.Tasks;
 using CyneRex.OpenMetrics.Amplitude;
 using CyneRex.OpenMetrics.Autorization;
 using CyneRex.OpenMetrics.Metrics;
@@ -85,17 +86,17 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void Amplitude_events_are_posted_as_batch()
+        public async Task Amplitude_events_are_posted_as_batch()
         {
             SetUploadedToday(0);
             using var server = new TestHttpServer(r => (200, "{}"));
             var (provider, producer, worker) = Amplitude(server);
             producer.SendMessage("OpenProject", new Dictionary<string, object> { { "name", "p" } });
             producer.SendMessage("OpenTool", null);
-            worker.StartAsync(CancellationToken.None).Wait();
+            await worker.StartAsync(CancellationToken.None);
 
             var request = server.Next();
-            worker.StopAsync(CancellationToken.None).Wait();
+            await worker.StopAsync(CancellationToken.None);
             provider.Dispose();
             Assert.Equal("/2/httpapi", request.Path);
             var batch = JObject.Parse(request.Text);
@@ -107,7 +108,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void Amplitude_daily_limit_keeps_only_exempt_events()
+        public async Task Amplitude_daily_limit_keeps_only_exempt_events()
         {
             SetUploadedToday(999);
             using var server = new TestHttpServer(r => (200, "{}"));
@@ -115,23 +116,23 @@ namespace Program.Tests
             producer.SendMessage("OpenProject", null);
             producer.SendMessage("OpenTool", null);
             producer.SendMessage("KeepAlive", null);
-            worker.StartAsync(CancellationToken.None).Wait();
+            await worker.StartAsync(CancellationToken.None);
 
             var request = server.Next();
-            worker.StopAsync(CancellationToken.None).Wait();
+            await worker.StopAsync(CancellationToken.None);
             provider.Dispose();
             Assert.Equal(new[] { "KeepAlive", "OpenProject" }, EventTypes(request));
             Assert.Equal(1000, BitConverter.ToInt32(File.ReadAllBytes(CounterFile), 0));
         }
 
         [Fact]
-        public void Amplitude_stops_after_repeated_failures()
+        public async Task Amplitude_stops_after_repeated_failures()
         {
             SetUploadedToday(0);
             using var server = new TestHttpServer(r => (500, "down"));
             var (provider, producer, worker) = Amplitude(server, s => s.Configure<BackoffSettings>(o => { o.InitialDelay = 1; o.MaxDelay = 1; o.IdleTimeout = 2; }));
             producer.SendMessage("OpenProject", null);
-            worker.StartAsync(CancellationToken.None).Wait();
+            await worker.StartAsync(CancellationToken.None);
             Assert.NotNull(server.Next());
             producer.SendMessage("OpenTool", null);
             Assert.NotNull(server.Next());
@@ -141,15 +142,15 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void OAuth_token_is_fetched_with_stored_login_and_cached()
+        public async Task OAuth_token_is_fetched_with_stored_login_and_cached()
         {
             var token = Jwt(DateTime.UtcNow.AddHours(1));
             using var server = new TestHttpServer(r => (200, "{\"access_token\":\"" + token + "\"}"));
             var provider = new ServiceCollection().AddLogging().AddOAuth(() => server.Url).BuildServiceProvider();
             var generator = provider.GetRequiredService<ITokenGenerator>();
 
-            Assert.Equal(token, generator.GetToken().Result);
-            Assert.Equal(token, generator.GetToken().Result);
+            Assert.Equal(token, await generator.GetToken());
+            Assert.Equal(token, await generator.GetToken());
             var request = JObject.Parse(server.Next().Text);
             Assert.Equal("johnexample.com", (string)request["login"]);
             Assert.Equal("hash-1", (string)request["password_hash"]);
@@ -157,12 +158,12 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void OAuth_gives_up_after_ten_failures()
+        public async Task OAuth_gives_up_after_ten_failures()
         {
             using var server = new TestHttpServer(r => (500, "down"));
             var generator = new ServiceCollection().AddLogging().AddOAuth(() => server.Url).BuildServiceProvider().GetRequiredService<ITokenGenerator>();
             for (var i = 0; i < 13; i++)
-                Assert.Null(generator.GetToken().Result);
+                Assert.Null(await generator.GetToken());
             Assert.Equal(11, server.Requests.Count);
         }
 
@@ -186,14 +187,14 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void Otlp_request_is_not_sent_without_token()
+        public async Task Otlp_request_is_not_sent_without_token()
         {
             using var idp = new TestHttpServer(r => (500, "down"));
             using var collector = new TestHttpServer(r => (200, string.Empty));
             var provider = new ServiceCollection().AddLogging().AddOAuth(() => idp.Url).AddOtlpAuth().BuildServiceProvider();
             var client = provider.GetRequiredService<IHttpClientFactory>().CreateClient("OtlpMetricExporter");
 
-            Assert.True(client.GetAsync(collector.Url).Result.IsSuccessStatusCode);
+            Assert.True((await client.GetAsync(collector.Url)).IsSuccessStatusCode);
             Assert.Null(collector.Next(1));
         }
 

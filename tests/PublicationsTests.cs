@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.ServiceModel;
 using System.Text;
+using System.Threading.Tasks;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using App.MessageBoxes;
@@ -118,7 +119,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void Bot_loader_creates_uploads_and_lists_bots_on_store()
+        public async Task Bot_loader_creates_uploads_and_lists_bots_on_store()
         {
             var url = "http://localhost:" + FreePort() + "/BotStore";
             using var store = new BotStoreServer(url, "token-1");
@@ -126,14 +127,14 @@ namespace Program.Tests
             Environment.SetEnvironmentVariable("BOTSTORE_HOST", "host-1");
             Environment.SetEnvironmentVariable("BOTSTORE_TOKEN", "token-1");
 
-            var id = BotLoader.Instance.CreateBotAsync("Parser", "parser.xmlz", "first").Result;
-            Assert.Equal("OK", BotLoader.Instance.UploadBotContentAsync(int.Parse(id), "<bot/>", "v1").Result);
-            var bot = BotLoader.Instance.GetBotsAsync().Result.Single();
+            var id = (await BotLoader.Instance.CreateBotAsync("Parser", "parser.xmlz", "first"));
+            Assert.Equal("OK", (await BotLoader.Instance.UploadBotContentAsync(int.Parse(id), "<bot/>", "v1")));
+            var bot = (await BotLoader.Instance.GetBotsAsync()).Single();
             Assert.Equal(("Parser", "parser.xmlz"), (bot.Name, bot.FileName));
             Assert.Equal("<bot/>", store.Contents[bot.Id]);
 
             var stranger = new SmartBotStoreSoapClient(url);
-            Assert.IsType<FaultException>(Assert.Throws<AggregateException>(() => stranger.GetBotListAsync("host-1", "wrong").Wait()).InnerException);
+            await Assert.ThrowsAsync<FaultException>(() => stranger.GetBotListAsync("host-1", "wrong"));
         }
     }
 }
