@@ -43,6 +43,7 @@ namespace Program.Tests
         public void Foreign_key_is_rejected_and_keys_compare_without_dashes()
         {
             Assert.False(LicenseManager2.IsValidKey("ABCD-EF01-2345-6789-ABCD"));
+            Assert.False(LicenseManager2.IsValidKey(LicenseManager2.GetHardwareId()));
             Assert.False(LicenseManager2.IsValidKey("short"));
             Assert.False(LicenseManager2.IsValidKey(null));
             Assert.True(LicenseManager2.MatchesKey("abcd-ef01-2345", "ABCDEF012345"));

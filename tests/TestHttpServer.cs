@@ -55,13 +55,13 @@ namespace Program.Tests
                     ContentType = context.Request.ContentType,
                     Body = body.ToArray(),
                 };
+                Requests.Add(request);
                 var (status, text) = _handler(request);
                 var bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
                 context.Response.StatusCode = status;
                 context.Response.ContentType = "text/html; charset=utf-8";
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 context.Response.Close();
-                Requests.Add(request);
             }
         }
 

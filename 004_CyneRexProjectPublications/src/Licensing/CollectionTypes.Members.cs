@@ -50,7 +50,8 @@ namespace Licensing
         private static string WBlRTTYxBBs4fJukoK4(string text) => text.ToLowerInvariant();
         private static string NormalizeSerial(string serial) => serial.Trim().Replace(" ", string.Empty);
 
-        // Значения, с которыми ColorEncoder.ValidateKey сверяет группы ключа: ключи этой машины
+        // Группы, с которыми ColorEncoder.ValidateKey сверяет ключ: ключи, которые строятся для этой машины
+        // (не код оборудования, который видит пользователь)
         private static string expectedPrefix, expectedEdition;
         private static ArrayList allowedGroups, blockedGroups;
 
@@ -60,9 +61,9 @@ namespace Licensing
                 return;
             string[] keys =
             {
-                ColorEncoder.GenerateKey(true, true, true, true),
-                ColorEncoder.FormatKey(true, true, true, true),
-                ColorEncoder.EncodeKeyText(true, true, true, true),
+                ColorEncoder.BuildPrimaryKey(true, true, true, true),
+                ColorEncoder.BuildSecondaryKey(true, true, true, true),
+                ColorEncoder.BuildTertiaryKey(true, true, true, true),
             };
             var groups = new ArrayList();
             var lastGroups = new ArrayList();
