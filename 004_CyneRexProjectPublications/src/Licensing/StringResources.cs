@@ -57,35 +57,6 @@ internal static class ResourceStrings
     }
 }
 
-// Точки запуска, которые обфускатор вставил в конструкторы; без него запускать нечего
-internal static class Bootstrap
-{
-    internal static class StartupTrigger
-    {
-        public static void Preload()
-        {
-        }
-    }
-}
-
-internal static class AppBootstrap
-{
-    internal static class Bootstrapper
-    {
-        public static void Initialize()
-        {
-        }
-
-        public static void Start()
-        {
-        }
-
-        public static void kLjw4iIsCLsZtxc4lksN0j()
-        {
-        }
-    }
-}
-
 // Типы по их токенам метаданных, как их записал обфускатор; код спрашивает только AdapterInfo
 internal static class MetadataHandles
 {
