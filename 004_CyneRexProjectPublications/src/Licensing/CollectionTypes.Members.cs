@@ -73,8 +73,9 @@ namespace Licensing
                 groups.Add(parts[1]);
                 lastGroups.Add(parts[3]);
             }
-            expectedPrefix = keys[0].Split('-')[0];
-            expectedEdition = keys[0].Split('-')[2];
+            string[] first = keys[0].Split('-');
+            expectedPrefix = first[0];
+            expectedEdition = first[2];
             blockedGroups = lastGroups;
             allowedGroups = groups;
         }

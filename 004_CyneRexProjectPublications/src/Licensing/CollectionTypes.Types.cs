@@ -274,7 +274,6 @@ namespace Licensing
             private static bool LookupContains(object table, object key) => ((Hashtable)table).Contains(key);
             private static void CopyLookupTo(object table, Array array, int arrayIndex) => ((Hashtable)table).CopyTo(array, arrayIndex);
             private static void RemoveFromLookup(object table, object key) => ((Hashtable)table).Remove(key);
-            private static object GetResourceString(int id) => ResourceStrings.ResourceLookup.GetString(id);
 
             // Перебирает записи в порядке добавления
             private sealed class Enumerator : IDictionaryEnumerator
