@@ -62,6 +62,7 @@ namespace Program.Tests
         public void Downloader_serves_pages_over_named_pipe_and_ends_with_its_parent()
         {
             using var server = new TestHttpServer(r => r.Path == "/missing" ? (404, "no page") : (200, "page " + r.Path));
+            using var plain = new TestHttpServer(r => (200, "Привет мир")) { ReplyContentType = "text/plain" };
             var parent = Process.Start("sleep", "600");
             var trash = Path.Combine(Path.GetTempPath(), "rd-trash-" + Guid.NewGuid());
             var version = new Random().Next(1000, 9999);
@@ -75,6 +76,7 @@ namespace Program.Tests
                 var second = Pause(client.Download(new ParseData { TargetAddress = server.Url + "two", Timeout = 10000 }));
                 var missing = Pause(client.Download(new ParseData { TargetAddress = server.Url + "missing", Timeout = 10000 }));
                 var unreachable = Pause(client.Download(new ParseData { TargetAddress = "http://localhost:1/", Timeout = 10000 }));
+                var utf8 = Pause(client.Download(new ParseData { TargetAddress = plain.Url, Timeout = 10000 }));
 
                 var one = Wait(client, first);
                 Assert.Equal("page /one", one.Item1);
@@ -86,6 +88,7 @@ namespace Program.Tests
                 Assert.Equal("404 Not Found\nno page", Wait(client, missing).Item1);
                 var none = Wait(client, unreachable);
                 Assert.Equal((string.Empty, (byte[])null, 0), (none.Item1, none.Item2, none.Item3));
+                Assert.Equal("Привет мир", Wait(client, utf8).Item1);
             }
             finally
             {

@@ -25,6 +25,7 @@ namespace Program.Tests
 
         public BlockingCollection<Request> Requests { get; } = new BlockingCollection<Request>();
         public string Url { get; }
+        public string ReplyContentType { get; set; } = "text/html; charset=utf-8";
 
         public TestHttpServer(Func<Request, (int, string)> handler)
         {
@@ -59,7 +60,7 @@ namespace Program.Tests
                 var (status, text) = _handler(request);
                 var bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
                 context.Response.StatusCode = status;
-                context.Response.ContentType = "text/html; charset=utf-8";
+                context.Response.ContentType = ReplyContentType;
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 context.Response.Close();
             }

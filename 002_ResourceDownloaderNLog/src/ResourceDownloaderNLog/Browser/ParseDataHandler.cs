@@ -54,7 +54,7 @@ namespace ResourceDownloader.Browser
                 var encoding = Encoding.UTF8;
                 try
                 {
-                    if (!string.IsNullOrEmpty(response.CharacterSet))
+                    if ((response.ContentType ?? string.Empty).IndexOf("charset=", StringComparison.OrdinalIgnoreCase) >= 0)
                         encoding = Encoding.GetEncoding(response.CharacterSet);
                 }
                 catch (ArgumentException)
