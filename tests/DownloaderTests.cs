@@ -19,7 +19,7 @@ namespace Program.Tests
 
         private static Process Start(string args)
         {
-            return Process.Start(new ProcessStartInfo("xvfb-run", "-a mono \"" + ExePath + "\" " + args) { UseShellExecute = false, RedirectStandardOutput = true });
+            return Process.Start(new ProcessStartInfo("xvfb-run", "-a -s -noreset mono \"" + ExePath + "\" " + args) { UseShellExecute = false, RedirectStandardOutput = true });
         }
 
         private static IResourceDownloadController Connect(int version)
