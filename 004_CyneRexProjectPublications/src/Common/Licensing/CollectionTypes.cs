@@ -107,7 +107,7 @@ namespace Licensing
 			{
 				if (this.reader != null)
 				{
-					return this.reader.GetFieldIndex();
+					return this.reader.GetLineNumber();
 				}
 				return 0;
 			}
@@ -115,7 +115,7 @@ namespace Licensing
 			{
 				if (this.reader != null)
 				{
-					return this.reader.GetLineNumber();
+					return this.reader.GetFieldIndex();
 				}
 				return 0;
 			}
@@ -130,8 +130,8 @@ namespace Licensing
 					return string.Format(CultureInfo.InvariantCulture, ResourceStrings.ResourceLookup.fAX2xRlfe(2736), new object[]
 					{
 						base.Message,
-						this.ColumnNumber(),
-						this.LineNumber()
+						this.LineNumber(),
+						this.ColumnNumber()
 					});
 				}
 			}
