@@ -65,7 +65,7 @@ internal sealed class TokenProvider : ITokenGenerator
             DateTime expiryDate = jwtToken.ValidTo.AddSeconds(-30.0);
             if (_protectedLogin == null)
             {
-                StoreProtectedLogin(jwtToken.Claims.FirstOrDefault(claim => claim.ValueType == "exp" || claim.Type == "exp")?.Value);
+                StoreProtectedLogin(jwtToken.Claims.FirstOrDefault(claim => claim.Type == StringTable.hm(489549681))?.Value);
             }
 
             _cache.Set("metrics_jwt_token_from_password_usd61lk531", result, (DateTimeOffset)expiryDate);
