@@ -204,5 +204,12 @@ namespace Program.Tests
             var info = new ServiceCollection().AddMetricsStaticInfo().BuildServiceProvider().GetRequiredService<IMetricsStaticInfo>();
             Assert.Equal("john@example.com", info.UserId);
         }
+
+        [Fact]
+        public void Embedded_resource_is_found_under_the_assembly_prefix()
+        {
+            using var stream = ResourceLocator.FindResourceStream(typeof(ITokenGenerator).Assembly);
+            Assert.NotNull(stream);
+        }
     }
 }

@@ -9,7 +9,7 @@ internal static class ResourceLocator
         var resourceNames = ResourceNames.GetResourceNames(assembly);
         var directoryName = assembly.GetName().Name + ".";
 
-        var name = resourceNames.FirstOrDefault(x => x.EndsWith(directoryName));
+        var name = resourceNames.FirstOrDefault(x => x.StartsWith(directoryName));
         return name != null ? assembly.GetManifestResourceStream(name) : null;
     }
 }
