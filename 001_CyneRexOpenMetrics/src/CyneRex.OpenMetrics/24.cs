@@ -94,7 +94,7 @@ internal sealed class PeriodicWorkerService : IHostedService, IDisposable
                 if (_failureCount >= _maxFailures)
                 {
                     _store.gy();
-                    _logger.LogError(exception, "[METRICS] Exception occurred while trying to send metrics to the masterservice {0} consecutive times in a row. Stopping sending events.");
+                    _logger.LogError(exception, "[METRICS] Exception occurred while trying to send metrics to the masterservice {0} consecutive times in a row. Stopping sending events.", _failureCount);
                     await StopAsync(CancellationToken.None);
                 }
             }

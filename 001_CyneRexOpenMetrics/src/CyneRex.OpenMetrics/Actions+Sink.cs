@@ -71,9 +71,10 @@ internal sealed class DailyCounterStore
 	private void WriteCount(int requests)
 	{
 		using global::System.Threading.Mutex mutex = new global::System.Threading.Mutex(false, mutexName);
+		bool ownsMutex = true;
 		try
 		{
-			mutex.WaitOne(1000);
+			ownsMutex = mutex.WaitOne(1000);
 			using (global::System.IO.MemoryMappedFiles.MemoryMappedFile memoryMappedFile = global::System.IO.MemoryMappedFiles.MemoryMappedFile.CreateFromFile(counterPath, global::System.IO.FileMode.OpenOrCreate, StringTable.hm(489548933), 4L, global::System.IO.MemoryMappedFiles.MemoryMappedFileAccess.ReadWrite))
 			{
 				using (global::System.IO.MemoryMappedFiles.MemoryMappedViewAccessor memoryMappedViewAccessor = memoryMappedFile.CreateViewAccessor(0L, 4L))
@@ -85,23 +86,30 @@ internal sealed class DailyCounterStore
 		}
 		finally
 		{
-			mutex.ReleaseMutex();
+			if (ownsMutex)
+			{
+				mutex.ReleaseMutex();
+			}
 		}
 	}
 
 	private int ReadCountFromFile()
 	{
 		using global::System.Threading.Mutex mutex = new global::System.Threading.Mutex(false, mutexName);
+		bool ownsMutex = true;
 		try
 		{
-			mutex.WaitOne(1000);
+			ownsMutex = mutex.WaitOne(1000);
 			using global::System.IO.MemoryMappedFiles.MemoryMappedFile memoryMappedFile = global::System.IO.MemoryMappedFiles.MemoryMappedFile.CreateFromFile(counterPath, global::System.IO.FileMode.OpenOrCreate, StringTable.hm(489548933), 4L, global::System.IO.MemoryMappedFiles.MemoryMappedFileAccess.ReadWrite);
 			using global::System.IO.MemoryMappedFiles.MemoryMappedViewAccessor memoryMappedViewAccessor = memoryMappedFile.CreateViewAccessor(0L, 4L, global::System.IO.MemoryMappedFiles.MemoryMappedFileAccess.Read);
 			return memoryMappedViewAccessor.ReadInt32(0L);
 		}
 		finally
 		{
-			mutex.ReleaseMutex();
+			if (ownsMutex)
+			{
+				mutex.ReleaseMutex();
+			}
 		}
 	}
 }

@@ -8,15 +8,16 @@ internal sealed class ServerErrorHandler : DelegatingHandler
     protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
     {
         var response = await base.SendAsync(request, cancellationToken);
-        EnsureNoServerError(response.StatusCode);
+        EnsureNoServerError(response);
         return response;
     }
 
-    private static void EnsureNoServerError(HttpStatusCode statusCode)
+    private static void EnsureNoServerError(HttpResponseMessage response)
     {
-        if ((int)statusCode < 500)
+        if ((int)response.StatusCode < 500)
             return;
 
-        throw new HttpRequestException(string.Format(StringTable.hm(489549132), statusCode), null);
+        response.Dispose();
+        throw new HttpRequestException(string.Format(StringTable.hm(489549132), response.StatusCode), null);
     }
 }
