@@ -109,6 +109,7 @@ namespace ResourceDownloader
                     {
                         anyAlive = true;
                     }
+                    proc?.Dispose();
                 }
                 if (anyAlive)
                 {
@@ -171,8 +172,9 @@ namespace ResourceDownloader
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                _log.Error(ex, "Error DownloadWorker");
                 var timeoutExpired = !(obj is Global.Browser.ParseData) || (DateTime.Now - now) > new TimeSpan(0, 0, 0, 0, ((Global.Browser.ParseData)obj).Timeout);
                 lock (_resultsLocker)
                 {

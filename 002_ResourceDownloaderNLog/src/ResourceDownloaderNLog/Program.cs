@@ -118,6 +118,7 @@ static class Bootstrapper
         catch (Exception e)
         {
             _log.Error(e, "Error Host" );
+            return;
         }
 
         try
