@@ -130,7 +130,7 @@ namespace Program.Tests
         {
             SetUploadedToday(0);
             using var server = new TestHttpServer(r => (500, "down"));
-            var (provider, producer, worker) = Amplitude(server, s => s.Configure<BackoffSettings>(o => { o.InitialDelay = 1; o.MaxDelay = 1; o.IdleTimeout = 2; }));
+            var (provider, producer, worker) = Amplitude(server, s => s.Configure<BackoffSettings>(o => { o.InitialDelay = 1; o.MaxDelay = 1; o.MaxFailures = 2; }));
             producer.SendMessage("OpenProject", null);
             await worker.StartAsync(CancellationToken.None);
             Assert.NotNull(server.Next());

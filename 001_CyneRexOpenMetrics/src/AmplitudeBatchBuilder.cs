@@ -15,13 +15,13 @@ internal sealed class AmplitudeBatchBuilder
         sessionId = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
     }
 
-    public EventBatch BuildBatch(IEnumerable<IMetricsContext> agregatedEvents)
+    public EventBatch BuildBatch(IEnumerable<IMetricsContext> aggregatedEvents)
     {
         var events = new List<AmplitudeEvent>();
-        foreach (var agregatedEvent in agregatedEvents)
+        foreach (var aggregatedEvent in aggregatedEvents)
         {
             events.Add(
-                CreateEvent(agregatedEvent)
+                CreateEvent(aggregatedEvent)
             );
         }
 
@@ -42,15 +42,15 @@ internal sealed class AmplitudeBatchBuilder
             UserProperties = new Dictionary<string, object>()
             {
                 {
-                    StringTable.hm(489549610),
+                    StringTable.GetString(489549610),
                     staticInfo.ProductId
                 },
                 {
-                    StringTable.hm(489549784),
+                    StringTable.GetString(489549784),
                     staticInfo.ProductName
                 },
                 {
-                    StringTable.hm(489549773),
+                    StringTable.GetString(489549773),
                     staticInfo.ProductLocale
                 },
             },
@@ -60,7 +60,7 @@ internal sealed class AmplitudeBatchBuilder
             Language = staticInfo.Language,
             UserId = staticInfo.UserId,
             AppVersion = staticInfo.AppVersion,
-            IpAddress = StringTable.hm(489549808),
+            IpAddress = StringTable.GetString(489549808),
             SessionId = sessionId,
             InsertId = System.Guid.NewGuid().ToString(),
         };

@@ -20,11 +20,11 @@ internal enum ErrorCategory
 // Описание одной ошибки, которое ExceptionMapping строит из исключения
 internal sealed class ErrorDetail
 {
-    public ErrorCode yc;
+    public ErrorCode Code;
 
-    public string yd;
+    public string Message;
 
-    public object ye;
+    public object Details;
 }
 
 internal sealed class ErrorRecord<T1, T2, T3>

@@ -9,14 +9,14 @@ internal sealed class EventStore
     private volatile bool _stopped;
 
     // Добавить событие; после остановки события не принимаются
-    public void gv(IMetricsContext item)
+    public void Add(IMetricsContext item)
     {
         if (!_stopped)
             _events.Enqueue(item);
     }
 
     // Забрать все накопленные события
-    public IEnumerable<IMetricsContext> gw()
+    public IEnumerable<IMetricsContext> TakeAll()
     {
         var result = new List<IMetricsContext>();
         while (_events.TryDequeue(out var item))
@@ -25,15 +25,15 @@ internal sealed class EventStore
     }
 
     // Остановлена ли отправка
-    public bool gt()
+    public bool IsStopped()
     {
         return _stopped;
     }
 
     // Остановить отправку и очистить очередь
-    public void gy()
+    public void Stop()
     {
         _stopped = true;
-        gw();
+        TakeAll();
     }
 }

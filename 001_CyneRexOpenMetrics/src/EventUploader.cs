@@ -35,7 +35,7 @@ internal sealed class EventUploader
         request.Content = new StringContent(
             bodyJson,
             Encoding.UTF8,
-            StringTable.hm(489548899)
+            StringTable.GetString(489548899)
         );
 
         return await SendRequestAsync(

@@ -11,20 +11,20 @@ internal static class ExceptionMapping
             ArgumentException ex =>
                 (
                     ErrorCategory.BadRequest,
-                    new[] { new ErrorDetail { yc = ErrorCode.BadRequest, yd = ex.Message } }
+                    new[] { new ErrorDetail { Code = ErrorCode.BadRequest, Message = ex.Message } }
                 ),
             ValidationException ex =>
                 (
                     ErrorCategory.ValidationError,
-                    new ErrorDetail[] { new ErrorDetail { yc = ErrorCode.BadRequest, yd = ex.Message } }
+                    new ErrorDetail[] { new ErrorDetail { Code = ErrorCode.BadRequest, Message = ex.Message } }
                         .Concat(
                             ex.Errors.Select(
                                 failure =>
                                     new ErrorDetail
                                     {
-                                        yc = ErrorCode.BadRequest,
-                                        yd = failure.ErrorMessage,
-                                        ye = new ErrorRecord<string, string, Severity>(failure.ErrorCode, failure.PropertyName, failure.Severity),
+                                        Code = ErrorCode.BadRequest,
+                                        Message = failure.ErrorMessage,
+                                        Details = new ErrorRecord<string, string, Severity>(failure.ErrorCode, failure.PropertyName, failure.Severity),
                                     }
                             )
                         )
@@ -37,31 +37,31 @@ internal static class ExceptionMapping
                     {
                         new ErrorDetail
                         {
-                            yc = patchException.GetCode(),
-                            yd = patchException.Message,
+                            Code = patchException.GetCode(),
+                            Message = patchException.Message,
                         },
                     }
                 ),
             JsonPatchException jsonPatchEx =>
                 (
                     ErrorCategory.ValidationError,
-                    new[] { new ErrorDetail { yc = ErrorCode.BadRequest, yd = jsonPatchEx.Message } }
+                    new[] { new ErrorDetail { Code = ErrorCode.BadRequest, Message = jsonPatchEx.Message } }
                 ),
             System.Threading.Tasks.TaskCanceledException tceEx =>
                 (
                     ErrorCategory.Timeout,
-                    new[] { new ErrorDetail { yc = ErrorCode.Timeout, yd = tceEx.Message } }
+                    new[] { new ErrorDetail { Code = ErrorCode.Timeout, Message = tceEx.Message } }
                 ),
             OperationCanceledException ocEx =>
                 (
                     ErrorCategory.Timeout,
-                    new[] { new ErrorDetail { yc = ErrorCode.Timeout, yd = ocEx.Message } }
+                    new[] { new ErrorDetail { Code = ErrorCode.Timeout, Message = ocEx.Message } }
                 ),
 
             _ =>
                 (
                     ErrorCategory.ServerError,
-                    new[] { new ErrorDetail { yc = ErrorCode.InternalError, yd = exception.Message } }
+                    new[] { new ErrorDetail { Code = ErrorCode.InternalError, Message = exception.Message } }
                 ),
         };
 }

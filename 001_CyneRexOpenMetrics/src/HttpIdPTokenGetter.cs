@@ -29,19 +29,19 @@ internal sealed class HttpIdPTokenGetter : ITokenRequester
         return PostAsync(JObject.FromObject(request), cancellationToken);
     }
 
-    public Task<JwtSecurityToken> RequestTokenWithCredentials(TokenRequest request, string first, string second, string third, CancellationToken cancellationToken)
+    public Task<JwtSecurityToken> RequestTokenWithCredentials(TokenRequest request, string login, string passwordHash, string clientId, CancellationToken cancellationToken)
     {
         var body = JObject.FromObject(request);
-        body["login"] = first;
-        body["password_hash"] = second;
-        body["client_id"] = third;
+        body["login"] = login;
+        body["password_hash"] = passwordHash;
+        body["client_id"] = clientId;
         return PostAsync(body, cancellationToken);
     }
 
     private async Task<JwtSecurityToken> PostAsync(JObject body, CancellationToken cancellationToken)
     {
         var uri = _endpointResolver.Resolve(new EndpointRequest("token"));
-        var content = new StringContent(body.ToString(Formatting.None), Encoding.UTF8, StringTable.hm(489548899));
+        var content = new StringContent(body.ToString(Formatting.None), Encoding.UTF8, StringTable.GetString(489548899));
         using var response = await _httpClient.PostAsync(uri, content, cancellationToken);
         response.EnsureSuccessStatusCode();
         var answer = JObject.Parse(await response.Content.ReadAsStringAsync());

@@ -72,8 +72,7 @@ internal static class LoggerScopeExtensions
     {
         var scope = logger.BeginScopes(propertylist);
 
-        logger.LogWarning(StringTable.hm(489549341)
-        );
+        logger.LogWarning(StringTable.GetString(489549341));
 
         return scope;
     }

@@ -23,16 +23,14 @@ internal sealed class TokenAuthHandler : DelegatingHandler
 
         if (token is null)
         {
-            return await Task.FromResult(
-                new HttpResponseMessage
-                {
-                    StatusCode = HttpStatusCode.OK,
-                }
-            );
+            return new HttpResponseMessage
+            {
+                StatusCode = HttpStatusCode.OK,
+            };
         }
 
         request.Headers.Authorization = new AuthenticationHeaderValue(
-            StringTable.hm(489549214),
+            StringTable.GetString(489549214),
             token
         );
 

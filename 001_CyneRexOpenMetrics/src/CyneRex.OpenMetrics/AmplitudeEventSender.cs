@@ -16,7 +16,7 @@ internal sealed class AmplitudeEventSender : IAmplitudeProducer
 		{
 			return;
 		}
-		events.gv(BuildEvent(eventType, eventProperties));
+		events.Add(BuildEvent(eventType, eventProperties));
 	}
 
 	private AnalyticsEvent BuildEvent(string eventType, IReadOnlyDictionary<string, object> eventProperties)

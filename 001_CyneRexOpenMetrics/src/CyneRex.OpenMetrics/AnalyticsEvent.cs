@@ -27,8 +27,7 @@ internal sealed class AnalyticsEvent : IMetricsContext
     public AnalyticsEvent(string message)
     {
         _name = message;
-        long num = new DateTimeOffset(DateTime.UtcNow).ToUnixTimeMilliseconds();
-        _timestamp = num;
+        _timestamp = new DateTimeOffset(DateTime.UtcNow).ToUnixTimeMilliseconds();
     }
 
     public void SetProperties(IReadOnlyDictionary<string, object> value)

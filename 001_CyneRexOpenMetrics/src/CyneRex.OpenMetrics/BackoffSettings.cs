@@ -3,7 +3,7 @@ internal sealed class BackoffSettings
     private int _initialDelay = 10;
     private int _maxDelay = 60;
     private int _pollInterval = 10;
-    private int _idleTimeout = 30;
+    private int _maxFailures = 30;
 
     public int InitialDelay
     {
@@ -23,9 +23,9 @@ internal sealed class BackoffSettings
         set { _pollInterval = value; }
     }
 
-    public int IdleTimeout
+    public int MaxFailures
     {
-        get { return _idleTimeout; }
-        set { _idleTimeout = value; }
+        get { return _maxFailures; }
+        set { _maxFailures = value; }
     }
 }

@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.IO.MemoryMappedFiles;
+using System.Threading;
 using Microsoft.Extensions.Logging;
 
 internal sealed class DailyCounterStore
@@ -12,13 +15,13 @@ internal sealed class DailyCounterStore
 	public DailyCounterStore(ILogger<PeriodicWorkerService> logger)
 	{
 		this.logger = logger;
-		string path = global::System.IO.Path.Combine(global::System.Environment.GetFolderPath(global::System.Environment.SpecialFolder.ApplicationData), StringTable.hm(489549632), StringTable.hm(489549050), StringTable.hm(489549037));
-		if (!global::System.IO.Directory.Exists(path))
+		string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), StringTable.GetString(489549632), StringTable.GetString(489549050), StringTable.GetString(489549037));
+		if (!Directory.Exists(path))
 		{
-			global::System.IO.Directory.CreateDirectory(path);
+			Directory.CreateDirectory(path);
 		}
-		counterPath = global::System.IO.Path.Combine(path, StringTable.hm(489548957));
-		mutexName = counterPath.Replace(StringTable.hm(489548941), string.Empty);
+		counterPath = Path.Combine(path, StringTable.GetString(489548957));
+		mutexName = counterPath.Replace(StringTable.GetString(489548941), string.Empty);
 		ResetIfStale();
 	}
 
@@ -26,12 +29,10 @@ internal sealed class DailyCounterStore
 	{
 		try
 		{
-			global::System.IO.FileInfo fileInfo = new global::System.IO.FileInfo(counterPath);
+			FileInfo fileInfo = new FileInfo(counterPath);
 			if (fileInfo.Exists)
 			{
-				global::System.DateTime lastWriteTimeUtc = fileInfo.LastWriteTimeUtc;
-				global::System.DateTime utcNow = global::System.DateTime.UtcNow;
-				if (lastWriteTimeUtc.Date != utcNow.Date)
+				if (fileInfo.LastWriteTimeUtc.Date != DateTime.UtcNow.Date)
 				{
 					TrySaveCount(0);
 				}
@@ -39,7 +40,7 @@ internal sealed class DailyCounterStore
 		}
 		catch (Exception ex)
 		{
-			logger.LogError(ex.Message, global::System.Array.Empty<object>());
+			logger.LogError(ex.Message);
 		}
 	}
 
@@ -51,7 +52,7 @@ internal sealed class DailyCounterStore
 		}
 		catch (Exception ex)
 		{
-			logger.LogError(ex.Message, global::System.Array.Empty<object>());
+			logger.LogError(ex.Message);
 		}
 	}
 
@@ -63,26 +64,26 @@ internal sealed class DailyCounterStore
 		}
 		catch (Exception ex)
 		{
-			logger.LogError(ex.Message, global::System.Array.Empty<object>());
+			logger.LogError(ex.Message);
 		}
 		return int.MaxValue;
 	}
 
 	private void WriteCount(int requests)
 	{
-		using global::System.Threading.Mutex mutex = new global::System.Threading.Mutex(false, mutexName);
+		using Mutex mutex = new Mutex(false, mutexName);
 		bool ownsMutex = true;
 		try
 		{
 			ownsMutex = mutex.WaitOne(1000);
-			using (global::System.IO.MemoryMappedFiles.MemoryMappedFile memoryMappedFile = global::System.IO.MemoryMappedFiles.MemoryMappedFile.CreateFromFile(counterPath, global::System.IO.FileMode.OpenOrCreate, StringTable.hm(489548933), 4L, global::System.IO.MemoryMappedFiles.MemoryMappedFileAccess.ReadWrite))
+			using (MemoryMappedFile memoryMappedFile = MemoryMappedFile.CreateFromFile(counterPath, FileMode.OpenOrCreate, StringTable.GetString(489548933), 4L, MemoryMappedFileAccess.ReadWrite))
 			{
-				using (global::System.IO.MemoryMappedFiles.MemoryMappedViewAccessor memoryMappedViewAccessor = memoryMappedFile.CreateViewAccessor(0L, 4L))
+				using (MemoryMappedViewAccessor memoryMappedViewAccessor = memoryMappedFile.CreateViewAccessor(0L, 4L))
 				{
 					memoryMappedViewAccessor.Write(0L, requests);
 				}
 			}
-			global::System.IO.File.SetLastWriteTimeUtc(counterPath, global::System.DateTime.UtcNow);
+			File.SetLastWriteTimeUtc(counterPath, DateTime.UtcNow);
 		}
 		finally
 		{
@@ -95,13 +96,13 @@ internal sealed class DailyCounterStore
 
 	private int ReadCountFromFile()
 	{
-		using global::System.Threading.Mutex mutex = new global::System.Threading.Mutex(false, mutexName);
+		using Mutex mutex = new Mutex(false, mutexName);
 		bool ownsMutex = true;
 		try
 		{
 			ownsMutex = mutex.WaitOne(1000);
-			using global::System.IO.MemoryMappedFiles.MemoryMappedFile memoryMappedFile = global::System.IO.MemoryMappedFiles.MemoryMappedFile.CreateFromFile(counterPath, global::System.IO.FileMode.OpenOrCreate, StringTable.hm(489548933), 4L, global::System.IO.MemoryMappedFiles.MemoryMappedFileAccess.ReadWrite);
-			using global::System.IO.MemoryMappedFiles.MemoryMappedViewAccessor memoryMappedViewAccessor = memoryMappedFile.CreateViewAccessor(0L, 4L, global::System.IO.MemoryMappedFiles.MemoryMappedFileAccess.Read);
+			using MemoryMappedFile memoryMappedFile = MemoryMappedFile.CreateFromFile(counterPath, FileMode.OpenOrCreate, StringTable.GetString(489548933), 4L, MemoryMappedFileAccess.ReadWrite);
+			using MemoryMappedViewAccessor memoryMappedViewAccessor = memoryMappedFile.CreateViewAccessor(0L, 4L, MemoryMappedFileAccess.Read);
 			return memoryMappedViewAccessor.ReadInt32(0L);
 		}
 		finally

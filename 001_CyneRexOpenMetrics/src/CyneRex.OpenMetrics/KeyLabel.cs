@@ -14,9 +14,9 @@ internal sealed class KeyLabel
         return _label;
     }
 
-    public KeyLabel(string path, string payload)
+    public KeyLabel(string key, string label)
     {
-        _key = ((path != string.Empty) ? path : null);
-        _label = payload;
+        _key = key != string.Empty ? key : null;
+        _label = label;
     }
 }

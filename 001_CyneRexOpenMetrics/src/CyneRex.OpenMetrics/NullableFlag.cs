@@ -1,4 +1,4 @@
-internal sealed partial class NullableFlag
+internal sealed class NullableFlag
 {
     private readonly bool? _flag;
 

@@ -49,7 +49,7 @@ internal sealed class PeriodicWorkerService : IHostedService, IDisposable
         BackoffSettings backoff = backoffOptions.Value;
         _interval = TimeSpan.FromSeconds(backoff.InitialDelay);
         _retryInterval = TimeSpan.FromSeconds(backoff.MaxDelay);
-        _maxFailures = backoff.IdleTimeout;
+        _maxFailures = backoff.MaxFailures;
         _dailyLimit = 1000;
         _counterStore = new DailyCounterStore(logger);
         _exemptEvents = new List<string> { nameof(MetricEvent.KeepAlive), nameof(MetricEvent.HealthCheck) };
@@ -59,7 +59,7 @@ internal sealed class PeriodicWorkerService : IHostedService, IDisposable
     {
         if (Interlocked.CompareExchange(ref _isRunning, 1, 0) != 1)
         {
-            Task task = ExecuteCycle();
+            _ = ExecuteCycle();
         }
     }
 
@@ -67,21 +67,21 @@ internal sealed class PeriodicWorkerService : IHostedService, IDisposable
     {
         try
         {
-            if (_store.gt())
+            if (_store.IsStopped())
                 return;
-            var array = _store.gw().ToArray();
-            if (array == null || array.Length == 0)
+            var pending = _store.TakeAll().ToArray();
+            if (pending.Length == 0)
                 return;
             ResetDailyCounter();
-            IEnumerable<IMetricsContext> value = FetchQueue(array);
-            if (!value.Any())
+            IEnumerable<IMetricsContext> events = FetchQueue(pending);
+            if (!events.Any())
                 return;
-            EventBatch value2 = _batchBuilder.BuildBatch(value);
-            if (!value2.Events.Any())
+            EventBatch batch = _batchBuilder.BuildBatch(events);
+            if (!batch.Events.Any())
                 return;
             try
             {
-                await _uploader.PostPayloadAsync(value2, default(CancellationToken));
+                await _uploader.PostPayloadAsync(batch, default(CancellationToken));
                 if (_failureCount > 0)
                     _timer?.Change(_interval, _interval);
                 _failureCount = 0;
@@ -93,7 +93,7 @@ internal sealed class PeriodicWorkerService : IHostedService, IDisposable
                 _failureCount++;
                 if (_failureCount >= _maxFailures)
                 {
-                    _store.gy();
+                    _store.Stop();
                     _logger.LogError(exception, "[METRICS] Exception occurred while trying to send metrics to the masterservice {0} consecutive times in a row. Stopping sending events.", _failureCount);
                     await StopAsync(CancellationToken.None);
                 }
@@ -107,8 +107,7 @@ internal sealed class PeriodicWorkerService : IHostedService, IDisposable
 
     private void ResetDailyCounter()
     {
-        DateTime dateTime = DateTime.UtcNow;
-        if (_currentDay == dateTime.Date)
+        if (_currentDay == DateTime.UtcNow.Date)
             return;
         _currentDay = DateTime.UtcNow.Date;
         _counterStore.ResetIfStale();
@@ -117,10 +116,10 @@ internal sealed class PeriodicWorkerService : IHostedService, IDisposable
 
     private IEnumerable<IMetricsContext> FetchQueue(IEnumerable<IMetricsContext> events)
     {
-        IEnumerable<IMetricsContext> enumerable = events.Where(IsExempt);
+        IEnumerable<IMetricsContext> exempt = events.Where(IsExempt);
         if (_uploadedToday >= _dailyLimit)
         {
-            return enumerable;
+            return exempt;
         }
 
         try
@@ -129,19 +128,19 @@ internal sealed class PeriodicWorkerService : IHostedService, IDisposable
 
             if (_uploadedToday >= _dailyLimit)
             {
-                return enumerable;
+                return exempt;
             }
 
-            IMetricsContext[] array = (from item in events
+            IMetricsContext[] counted = (from item in events
                 where !_exemptEvents.Contains(item.GetName())
                 select item).Take(_dailyLimit - _uploadedToday).ToArray();
-            if (array?.Length > 0)
+            if (counted.Length > 0)
             {
-                _uploadedToday += array.Length;
+                _uploadedToday += counted.Length;
                 _counterStore.TrySaveCount(_uploadedToday);
                 if (_uploadedToday >= _dailyLimit)
                     _logger.LogError("[METRICS] Hard upload limit reached");
-                return enumerable.Concat(array);
+                return exempt.Concat(counted);
             }
         }
         catch (Exception ex)
@@ -149,7 +148,7 @@ internal sealed class PeriodicWorkerService : IHostedService, IDisposable
             _logger.LogError(ex.Message);
         }
 
-        return enumerable;
+        return exempt;
     }
 
     public Task StartAsync(CancellationToken cancellationToken)
@@ -161,8 +160,7 @@ internal sealed class PeriodicWorkerService : IHostedService, IDisposable
 
     public Task StopAsync(CancellationToken cancellationToken)
     {
-        Timer obj = _timer;
-        obj?.Change(-1, 0);
+        _timer?.Change(Timeout.Infinite, 0);
         return Task.CompletedTask;
     }
 

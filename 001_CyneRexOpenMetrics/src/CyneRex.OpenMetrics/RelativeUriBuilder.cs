@@ -4,6 +4,6 @@ internal sealed class RelativeUriBuilder : IEndpointResolver
 {
     public Uri Resolve(EndpointRequest request)
     {
-        return new Uri("api/metrics/" + request.ua() + "/data", UriKind.Relative);
+        return new Uri("api/metrics/" + request.GetName() + "/data", UriKind.Relative);
     }
 }

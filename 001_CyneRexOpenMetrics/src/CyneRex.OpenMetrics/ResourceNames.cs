@@ -18,13 +18,12 @@ internal static class ResourceNames
             return manifestResourceNames;
         }
 
-        string[] array = "CyneRex.OpenMetrics.Api.assets.metrics_main.json|CyneRex.OpenMetrics.Autorization.MasterService.HybridKeyManager.key.pub.pem|CyneRex.OpenMetrics.Commons.SnowflakeId.db.json".Split('|');
-        int num = manifestResourceNames.Length;
-        int num2 = array.Length;
-        Array.Resize(ref manifestResourceNames, num + num2);
-        for (int i = 0; i != num2; i++)
+        string[] knownNames = "CyneRex.OpenMetrics.Api.assets.metrics_main.json|CyneRex.OpenMetrics.Autorization.MasterService.HybridKeyManager.key.pub.pem|CyneRex.OpenMetrics.Commons.SnowflakeId.db.json".Split('|');
+        int count = manifestResourceNames.Length;
+        Array.Resize(ref manifestResourceNames, count + knownNames.Length);
+        for (int i = 0; i != knownNames.Length; i++)
         {
-            manifestResourceNames[num + i] = array[i];
+            manifestResourceNames[count + i] = knownNames[i];
         }
 
         return manifestResourceNames;
@@ -32,7 +31,6 @@ internal static class ResourceNames
 
     internal static string[] GetResourceNames(Assembly assembly)
     {
-        string[] result = AppendKnownResourceNames(assembly);
-        return result;
+        return AppendKnownResourceNames(assembly);
     }
 }

@@ -4,10 +4,10 @@ internal sealed class StringPair
 
     private readonly string _second;
 
-    public StringPair(string name, string description)
+    public StringPair(string first, string second)
     {
-        _first = name;
-        _second = description;
+        _first = first;
+        _second = second;
     }
 
     public string First

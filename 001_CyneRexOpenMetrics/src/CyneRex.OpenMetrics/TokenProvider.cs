@@ -25,11 +25,11 @@ internal sealed class TokenProvider : ITokenGenerator
 
     private byte[] _protectedLogin;
 
-    public TokenProvider(IOptions<CredentialsOptions> credentialsOptions, ITokenRequester jwtTokenGenerator, IMemoryCache cache)
+    public TokenProvider(IOptions<CredentialsOptions> credentialsOptions, ITokenRequester tokenRequester, IMemoryCache cache)
     {
         _logger = LogManager.GetCurrentClassLogger();
         _credentials = credentialsOptions.Value;
-        _tokenRequester = jwtTokenGenerator;
+        _tokenRequester = tokenRequester;
         _cache = cache;
         if (!Global.UserAuthInfo.GetAuthInfoFromRegistry("zn_auth_infoasna", out var login, out var passwordHash))
             return;
@@ -37,12 +37,11 @@ internal sealed class TokenProvider : ITokenGenerator
             login = _credentials.LoginOverride;
         if (!string.IsNullOrEmpty(_credentials.PasswordHashOverride))
             passwordHash = _credentials.PasswordHashOverride;
-        AuthRequest val = new AuthRequest();
-        val.ub("<client-id>");
-        val.ud("<client-name>");
-        val.gn(login?.Replace("@", string.Empty));
-        val.gp(passwordHash);
-        _defaultRequest = val;
+        _defaultRequest = new AuthRequest();
+        _defaultRequest.SetClientId("<client-id>");
+        _defaultRequest.SetClientName("<client-name>");
+        _defaultRequest.SetLogin(login?.Replace("@", string.Empty));
+        _defaultRequest.SetPasswordHash(passwordHash);
     }
 
     public async Task<string> GetToken()
@@ -65,7 +64,7 @@ internal sealed class TokenProvider : ITokenGenerator
             DateTime expiryDate = jwtToken.ValidTo.AddSeconds(-30.0);
             if (_protectedLogin == null)
             {
-                StoreProtectedLogin(jwtToken.Claims.FirstOrDefault(claim => claim.Type == StringTable.hm(489549681))?.Value);
+                StoreProtectedLogin(jwtToken.Claims.FirstOrDefault(claim => claim.Type == StringTable.GetString(489549681))?.Value);
             }
 
             _cache.Set("metrics_jwt_token_from_password_usd61lk531", result, (DateTimeOffset)expiryDate);
@@ -89,33 +88,29 @@ internal sealed class TokenProvider : ITokenGenerator
         }
 
         ProtectedMemory.Unprotect(_protectedLogin, MemoryProtectionScope.SameLogon);
-        AuthRequest val = new AuthRequest();
-        val.gn(Encoding.UTF8.GetString(_protectedLogin).Trim(default(char)));
-        val.gp(_defaultRequest.go());
-        val.ud(_defaultRequest.uc());
-        val.uf(_defaultRequest.ue());
-        val.ub(_defaultRequest.ua());
-        val.uh(_defaultRequest.ug());
-        AuthRequest result = val;
-        byte[] array = _protectedLogin;
-        ProtectedMemory.Protect(array, MemoryProtectionScope.SameLogon);
-        return result;
+        AuthRequest request = new AuthRequest();
+        request.SetLogin(Encoding.UTF8.GetString(_protectedLogin).Trim(default(char)));
+        request.SetPasswordHash(_defaultRequest.GetPasswordHash());
+        request.SetClientName(_defaultRequest.GetClientName());
+        request.SetScope(_defaultRequest.GetScope());
+        request.SetClientId(_defaultRequest.GetClientId());
+        request.SetAudience(_defaultRequest.GetAudience());
+        ProtectedMemory.Protect(_protectedLogin, MemoryProtectionScope.SameLogon);
+        return request;
     }
 
-    private void StoreProtectedLogin(string txt)
+    private void StoreProtectedLogin(string login)
     {
-        if (string.IsNullOrEmpty(txt))
+        if (string.IsNullOrEmpty(login))
         {
             return;
         }
 
         try
         {
-            byte[] bytes = Encoding.UTF8.GetBytes(txt);
-            _protectedLogin = bytes;
-            int num = -_protectedLogin.Length & 0xF;
-            int num2 = _protectedLogin.Length + num;
-            Array.Resize(ref _protectedLogin, num2);
+            _protectedLogin = Encoding.UTF8.GetBytes(login);
+            int padding = -_protectedLogin.Length & 0xF;
+            Array.Resize(ref _protectedLogin, _protectedLogin.Length + padding);
             ProtectedMemory.Protect(_protectedLogin, MemoryProtectionScope.SameLogon);
         }
         catch

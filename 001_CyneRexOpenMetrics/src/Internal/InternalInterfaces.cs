@@ -42,7 +42,7 @@ internal interface ITokenRequester
 {
     Task<JwtSecurityToken> RequestToken(AuthRequest request, CancellationToken cancellationToken);
     Task<JwtSecurityToken> RequestToken(TokenRequest request, CancellationToken cancellationToken);
-    Task<JwtSecurityToken> RequestTokenWithCredentials(TokenRequest request, string first, string second, string third, CancellationToken cancellationToken);
+    Task<JwtSecurityToken> RequestTokenWithCredentials(TokenRequest request, string login, string passwordHash, string clientId, CancellationToken cancellationToken);
 }
 
 internal interface ICredentialProvider

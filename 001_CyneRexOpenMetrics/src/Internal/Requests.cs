@@ -21,17 +21,17 @@ internal sealed class AuthRequest
     [JsonProperty("audience", NullValueHandling = NullValueHandling.Ignore)]
     private string _audience;
 
-    public string ua() => _clientId;
-    public void ub(string value) => _clientId = value;
-    public string uc() => _clientName;
-    public void ud(string value) => _clientName = value;
-    public void gn(string value) => _login = value;
-    public string go() => _passwordHash;
-    public void gp(string value) => _passwordHash = value;
-    public string ue() => _scope;
-    public void uf(string value) => _scope = value;
-    public string ug() => _audience;
-    public void uh(string value) => _audience = value;
+    public string GetClientId() => _clientId;
+    public void SetClientId(string value) => _clientId = value;
+    public string GetClientName() => _clientName;
+    public void SetClientName(string value) => _clientName = value;
+    public void SetLogin(string value) => _login = value;
+    public string GetPasswordHash() => _passwordHash;
+    public void SetPasswordHash(string value) => _passwordHash = value;
+    public string GetScope() => _scope;
+    public void SetScope(string value) => _scope = value;
+    public string GetAudience() => _audience;
+    public void SetAudience(string value) => _audience = value;
 }
 
 // Запрос обновления токена по уже выданному токену
@@ -56,5 +56,5 @@ internal sealed class EndpointRequest
         _name = name;
     }
 
-    public string ua() => _name;
+    public string GetName() => _name;
 }

@@ -7,8 +7,8 @@ public static class ServiceCollectionAmplitudeExtension
 {
     public static IServiceCollection UseAmplitudeMetricsServices(this IServiceCollection services)
     {
-        var baseUri = new Uri(StringTable.hm(489548808));
-        var apiKey = StringTable.hm(489548837);
+        var baseUri = new Uri(StringTable.GetString(489548808));
+        var apiKey = StringTable.GetString(489548837);
 
         services.AddSingleton<EventStore>();
 
@@ -31,7 +31,7 @@ public static class ServiceCollectionAmplitudeExtension
             {
                 options.InitialDelay = 30;
                 options.MaxDelay = 120;
-                options.IdleTimeout = 30;
+                options.MaxFailures = 30;
             });
         return services;
     }

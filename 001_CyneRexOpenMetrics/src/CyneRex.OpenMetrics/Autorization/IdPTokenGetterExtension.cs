@@ -11,7 +11,7 @@ public static class IdPTokenGetterExtension
         IdPOptions options,
         Action<IHttpClientBuilder> httpClientBuilderOptions = null)
     {
-        var httpClientBuilder = services.AddHttpClient(StringTable.hm(489549155),
+        var httpClientBuilder = services.AddHttpClient(StringTable.GetString(489549155),
             (client) =>
             {
                 client.BaseAddress = options.Uri;
@@ -23,12 +23,10 @@ public static class IdPTokenGetterExtension
 
         services.AddScoped<ITokenRequester>((s) =>
         {
-            var httpClientName = StringTable.hm(489549155);
+            var httpClientName = StringTable.GetString(489549155);
             var httpClient = s.GetRequiredService<IHttpClientFactory>().CreateClient(httpClientName);
             var endpointResolver = s.GetRequiredService<IEndpointResolver>();
-            var idPTokenGetter = new HttpIdPTokenGetter(httpClient, endpointResolver);
-
-            return idPTokenGetter;
+            return new HttpIdPTokenGetter(httpClient, endpointResolver);
         });
 
         return services;

@@ -30,7 +30,7 @@ namespace CyneRex.OpenMetrics.Autorization
         public static IServiceCollection AddOtlpAuth(this IServiceCollection services)
         {
             services.AddTransient<TokenAuthHandler>()
-                .AddHttpClient(StringTable.hm(489549078))
+                .AddHttpClient(StringTable.GetString(489549078))
                 .AddHttpMessageHandler<TokenAuthHandler>();
             return services;
         }

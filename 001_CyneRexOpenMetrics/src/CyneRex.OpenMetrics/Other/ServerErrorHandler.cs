@@ -17,6 +17,6 @@ internal sealed class ServerErrorHandler : DelegatingHandler
             return;
 
         response.Dispose();
-        throw new HttpRequestException(string.Format(StringTable.hm(489549132), response.StatusCode), null);
+        throw new HttpRequestException(string.Format(StringTable.GetString(489549132), response.StatusCode), null);
     }
 }

@@ -6,7 +6,7 @@ public class MetricsStaticInfo : IMetricsStaticInfo
 
     public MetricsStaticInfo()
     {
-        if (Global.UserAuthInfo.GetAuthInfoFromRegistry(StringTable.hm(489549632), out var login, out _))
+        if (Global.UserAuthInfo.GetAuthInfoFromRegistry(StringTable.GetString(489549632), out var login, out _))
         {
             _userId = login;
         }
