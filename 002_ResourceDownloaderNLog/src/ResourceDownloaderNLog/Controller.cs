@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using CommonTypes;
 using Gecko;
@@ -91,13 +90,13 @@ namespace ResourceDownloader
                 bool anyAlive = false;
                 for (int i = Parents.Count - 1; i >= 0; i--)
                 {
-                    var ppp = Parents[i];
+                    var pid = Parents[i];
 
                     Process proc = null;
 
                     try
                     {
-                        proc = Process.GetProcessById(ppp);
+                        proc = Process.GetProcessById(pid);
                     }
                     catch (Exception ex)
                     {
@@ -122,14 +121,14 @@ namespace ResourceDownloader
         private void DownloadWorker(object obj)
         {
             ParseDataHandler handler = null;
-            Global.Browser.ParseData para = null;
+            ParseData para = null;
             var now = DateTime.Now;
             try
             {
-                para = (Global.Browser.ParseData)obj;
+                para = (ParseData)obj;
 
                 handler = new ParseDataHandler();
-                handler.data = (Global.Browser.ParseData)obj;
+                handler.data = para;
                 handler.Run();
 
                 var timeoutExpired = (DateTime.Now - now) > new TimeSpan(0, 0, 0, 0, handler.Settings().Timeout);
@@ -175,7 +174,7 @@ namespace ResourceDownloader
             catch (Exception ex)
             {
                 _log.Error(ex, "Error DownloadWorker");
-                var timeoutExpired = !(obj is Global.Browser.ParseData) || (DateTime.Now - now) > new TimeSpan(0, 0, 0, 0, ((Global.Browser.ParseData)obj).Timeout);
+                var timeoutExpired = !(obj is ParseData) || (DateTime.Now - now) > new TimeSpan(0, 0, 0, 0, ((ParseData)obj).Timeout);
                 lock (_resultsLocker)
                 {
                     if (para != null && !_results.ContainsKey(para.Index))
@@ -187,22 +186,18 @@ namespace ResourceDownloader
         }
 
         [Obsolete("The method is not used anymore, replacement in ProxyChecker.ProxyResources.ResourceExecutorZL", true)]
-        public int Download(Global.Browser.ParseData data)
+        public int Download(ParseData data)
         {
             _log.Trace("Download " + data.TargetAddress);
-            var i = _currentIndex;
-            Interlocked.Increment(ref i);
-            _currentIndex = data.Index = i;
+            _currentIndex = data.Index = _currentIndex + 1;
             _started_ind.TryAdd(_currentIndex, false);
             threadHell.EnqueueWorker(DownloadWorker, data);
-            var k = _started;
-            Interlocked.Increment(ref k);
-            _started = k;
+            _started++;
             _log.Trace("Index {0} started; started={1}", data.Index, _started);
             return _currentIndex;
         }
 
-        public int DownloadViaBrowser(Global.Browser.ParseData data)
+        public int DownloadViaBrowser(ParseData data)
         {
             return -1;
         }
@@ -226,8 +221,7 @@ namespace ResourceDownloader
                     respCode = _results[index].Item3;
                     timeoutExpired = _results[index].Item4;
                     _results.Remove(index);
-                    bool ret;
-                    _started_ind.TryRemove(index, out ret);
+                    _started_ind.TryRemove(index, out _);
                     _taked++;
                     _log.Trace("Index {0} completed; taked={1}", index, _taked);
                     return true;
@@ -290,7 +284,7 @@ namespace ResourceDownloader
             {
                 InitializeComponent();
 
-                Shown += new System.EventHandler(InitializeComponent);
+                Shown += MainForm_Shown;
             }
 
             protected override void Dispose(bool disposing)

@@ -17,7 +17,7 @@ namespace ResourceDownloader
             }
 
             // Окно служебное: после показа прячется
-            private void InitializeComponent(object sender, System.EventArgs e)
+            private void MainForm_Shown(object sender, System.EventArgs e)
             {
                 Hide();
             }

@@ -31,21 +31,18 @@ static class Bootstrapper
     }
 
     [STAThread]
-    static void Main(string[] args_in)
+    static void Main(string[] args)
     {
-        string[] args = new List<string>(args_in)  { }.ToArray();
-        List<string> args_out = new List<string>();
-
         // parse cmd line
         var index = args.ToList().FindIndex(x => x == "--customSettingsRoot");
-        if (index < 0 || args.Count() - 1 == index)
+        if (index < 0 || args.Length - 1 == index)
         {
             _log.Debug("AppSettings arguments not passed");
             return;
         }
 
         var option = args[index + 1];
-        args_out = new List<string>(args);
+        var args_out = new List<string>(args);
         args_out.RemoveRange(index, 2);
         args = args_out.ToArray();
 

@@ -17,13 +17,13 @@ public sealed class GeckoPromptFactory : nsIPromptFactory
 
     public static void Register()
     {
-        if ((object)defaultPromptFactory == null)
+        if (defaultPromptFactory == null)
         {
             defaultPromptFactory = Xpcom.GetService<nsIPromptFactory>(
                 "@mozilla.org/prompter;1");
         }
 
-        if ((object)service == null)
+        if (service == null)
         {
             service = Xpcom.GetService<nsIPromptService>("@mozilla.org/prompter;1");
         }
